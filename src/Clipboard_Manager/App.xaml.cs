@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace Clipboard_Manager
+{
+    public partial class App : Application
+    {
+    }
+}

@@ -1,0 +1,148 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Collections.Generic;
+using System.Windows;
+using Ookii.Dialogs.Wpf;
+
+namespace Clipboard_Manager
+{
+    public partial class MainWindow : Window
+    {
+        public string folderPath;
+        public IEnumerable<string> fileNames;
+        public string[] messages;
+
+        public MainWindow()
+        {
+            InitializeComponent();
+            FolderPathText.Text = String.Empty;
+            MultiCheckbox.IsChecked = false;
+        }
+
+        private void Button_Click(object sender, RoutedEventArgs e)
+        {
+            var dialog = OpenFolderDialog();
+            // Setting the text raises TextChanged, which already refreshes the list, so the file
+            // list is enumerated twice.
+            FolderPathText.Text = dialog.SelectedPath;
+            RefreshFiles();
+        }
+
+        /// <summary>
+        /// Shows the picker modally and returns the dialog even when the user cancels, so the
+        /// caller reads SelectedPath either way.
+        /// </summary>
+        public VistaFolderBrowserDialog OpenFolderDialog()
+        {
+            var dialog = new VistaFolderBrowserDialog();
+            dialog.ShowDialog();
+
+            return dialog;
+        }
+
+        private void FolderPathText_TextChanged(object sender, System.Windows.Controls.TextChangedEventArgs e)
+        {
+            folderPath = FolderPathText.Text;
+            RefreshFiles();
+        }
+
+        public void RefreshFiles()
+        {
+            try
+            {
+                // An empty, partial or missing path throws here while the user types; the empty
+                // catch leaves the previous list showing.
+                fileNames = Directory.EnumerateFiles(folderPath);
+                FilesListbox.Items.Clear();
+                foreach (var item in fileNames)
+                {
+                    // A substring match, so any path containing ".txt" anywhere is listed, not
+                    // just names ending in it.
+                    if(item.Contains(".txt"))
+                        FilesListbox.Items.Add(item);
+                }
+            }
+            catch
+            { }
+        }
+
+        public void RefreshMessages()
+        {
+            try
+            {
+                MessagesListbox.Items.Clear();
+                // Before any file is opened messages is null; the catch then leaves the list
+                // cleared.
+                foreach (var item in messages)
+                {
+                    MessagesListbox.Items.Add(item);
+                }
+            }
+            catch
+            { }
+        }
+
+        private void FilesListbox_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
+        {
+            OpenFileContents(e.AddedItems);
+            RefreshMessages();
+        }
+
+        public void OpenFileContents(IList addedItems)
+        {
+            try
+            {
+                // On deselection AddedItems is empty, so indexing throws and messages keeps the
+                // previous file's lines.
+                messages = File.ReadAllLines(addedItems[0] as string);
+            }
+            catch
+            { }
+        }
+
+        private void MessagesListbox_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
+        {
+            ClipboardLogic(e);
+        }
+
+        public void ClipboardLogic(System.Windows.Controls.SelectionChangedEventArgs e)
+        {
+            // In multi mode every selection change copies the whole file, including changes caused
+            // by clearing the list.
+            if (MultiCheckbox.IsChecked.Value)
+                MultiCopy();
+            else if (e.AddedItems.Count > 0)
+                SingleCopy(e.AddedItems[0]);
+        }
+
+        public void SingleCopy(object v)
+        {
+            var singleMsg = v as string;
+            if (!String.IsNullOrEmpty(singleMsg))
+            {
+                Clipboard.Clear();
+                Clipboard.SetText(singleMsg);
+            }
+        }
+
+        public void MultiCopy()
+        {
+            string ms = string.Empty;
+
+            if (messages.Length == 0) return;
+
+            for (int i = 0; i < messages.Length; i++)
+            {
+                ms += messages[i];
+                // Joins lines with newlines but adds none after the last, e.g. ["a","b"] gives
+                // "a\r\nb".
+                if(i != messages.Length-1)
+                    ms += Environment.NewLine;
+            }
+
+            Clipboard.Clear();
+            Clipboard.SetText(ms);
+        }
+    }
+}
