@@ -5,7 +5,6 @@ using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
-using Clipboard_Manager;
 using Xunit;
 
 namespace Clipboard_Manager.Tests
