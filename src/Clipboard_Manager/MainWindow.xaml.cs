@@ -23,6 +23,8 @@ namespace Clipboard_Manager
         private void Button_Click(object sender, RoutedEventArgs e)
         {
             var dialog = OpenFolderDialog();
+            if (String.IsNullOrEmpty(dialog.SelectedPath))
+                return;
             // Setting the text raises TextChanged, which already refreshes the list, so the file
             // list is enumerated twice.
             FolderPathText.Text = dialog.SelectedPath;
@@ -30,8 +32,8 @@ namespace Clipboard_Manager
         }
 
         /// <summary>
-        /// Shows the picker modally and returns the dialog even when the user cancels, so the
-        /// caller reads SelectedPath either way.
+        /// Shows the picker modally and returns the dialog even when the user cancels; SelectedPath
+        /// then stays empty.
         /// </summary>
         public VistaFolderBrowserDialog OpenFolderDialog()
         {
@@ -57,9 +59,7 @@ namespace Clipboard_Manager
                 FilesListbox.Items.Clear();
                 foreach (var item in fileNames)
                 {
-                    // A substring match, so any path containing ".txt" anywhere is listed, not
-                    // just names ending in it.
-                    if(item.Contains(".txt"))
+                    if(item.EndsWith(".txt"))
                         FilesListbox.Items.Add(item);
                 }
             }
@@ -93,12 +93,14 @@ namespace Clipboard_Manager
         {
             try
             {
-                // On deselection AddedItems is empty, so indexing throws and messages keeps the
-                // previous file's lines.
+                // On deselection AddedItems is empty, so indexing throws; then, as for an unreadable
+                // file, no lines are shown rather than the previous file's.
                 messages = File.ReadAllLines(addedItems[0] as string);
             }
             catch
-            { }
+            {
+                messages = Array.Empty<string>();
+            }
         }
 
         private void MessagesListbox_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
@@ -108,9 +110,9 @@ namespace Clipboard_Manager
 
         public void ClipboardLogic(System.Windows.Controls.SelectionChangedEventArgs e)
         {
-            // In multi mode every selection change copies the whole file, including changes caused
-            // by clearing the list.
-            if (MultiCheckbox.IsChecked.Value)
+            // In multi mode selecting a line copies the whole file; a change that only removes the
+            // selection, such as clearing the list, copies nothing.
+            if (MultiCheckbox.IsChecked.Value && e.AddedItems.Count > 0)
                 MultiCopy();
             else if (e.AddedItems.Count > 0)
                 SingleCopy(e.AddedItems[0]);

@@ -37,6 +37,7 @@ namespace Clipboard_Manager.Tests
                 File.WriteAllLines(Path.Combine(folder, "a.txt"), new[] { "first", "second", "third" });
                 File.WriteAllText(Path.Combine(folder, "b.txt"), "other");
                 File.WriteAllText(Path.Combine(folder, "c.log"), "log");
+                File.WriteAllText(Path.Combine(folder, "d.txt.bak"), "backup");
                 body(folder);
             }
             finally
@@ -74,12 +75,18 @@ namespace Clipboard_Manager.Tests
         }
 
         [Fact]
-        public void SelectingAFileShowsItsLines()
+        public void SelectingAFileShowsItsLinesAndAnUnreadableOneNone()
         {
             RunSta(() => WithFolder(folder =>
             {
-                var messages = (ListBox)OpenA(folder).FindName("MessagesListbox");
+                var window = OpenA(folder);
+                var messages = (ListBox)window.FindName("MessagesListbox");
                 Assert.Equal(new[] { "first", "second", "third" }, messages.Items.Cast<string>());
+
+                var files = (ListBox)window.FindName("FilesListbox");
+                using (new FileStream(Path.Combine(folder, "b.txt"), FileMode.Open, FileAccess.Read, FileShare.None))
+                    files.SelectedItem = files.Items.Cast<string>().Single(f => f.EndsWith("b.txt"));
+                Assert.Empty(messages.Items);
             }));
         }
 
@@ -103,6 +110,11 @@ namespace Clipboard_Manager.Tests
                 ((CheckBox)window.FindName("MultiCheckbox")).IsChecked = true;
                 ((ListBox)window.FindName("MessagesListbox")).SelectedIndex = 0;
                 var nl = Environment.NewLine;
+                Assert.Equal("first" + nl + "second" + nl + "third", Clipboard.GetText());
+
+                // Picking another file clears the lines, which copies nothing.
+                var files = (ListBox)window.FindName("FilesListbox");
+                files.SelectedItem = files.Items.Cast<string>().Single(f => f.EndsWith("b.txt"));
                 Assert.Equal("first" + nl + "second" + nl + "third", Clipboard.GetText());
             }));
         }
