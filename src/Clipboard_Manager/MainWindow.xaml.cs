@@ -118,9 +118,9 @@ namespace Clipboard_Manager
                 SingleCopy(e.AddedItems[0]);
         }
 
-        public void SingleCopy(object v)
+        public void SingleCopy(object message)
         {
-            var singleMsg = v as string;
+            var singleMsg = message as string;
             if (!String.IsNullOrEmpty(singleMsg))
             {
                 Clipboard.Clear();
@@ -130,21 +130,21 @@ namespace Clipboard_Manager
 
         public void MultiCopy()
         {
-            string ms = string.Empty;
+            string allMessages = string.Empty;
 
             if (messages.Length == 0) return;
 
             for (int i = 0; i < messages.Length; i++)
             {
-                ms += messages[i];
+                allMessages += messages[i];
                 // Joins lines with newlines but adds none after the last, e.g. ["a","b"] gives
                 // "a\r\nb".
                 if(i != messages.Length-1)
-                    ms += Environment.NewLine;
+                    allMessages += Environment.NewLine;
             }
 
             Clipboard.Clear();
-            Clipboard.SetText(ms);
+            Clipboard.SetText(allMessages);
         }
     }
 }
