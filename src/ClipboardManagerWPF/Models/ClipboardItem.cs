@@ -115,7 +115,7 @@ namespace ClipboardManagerWPF.Models
             {
                 // A Lang missing from the table falls back to the English text, as do the time
                 // labels.
-                if (IsImage) return _imageLabel.GetValueOrDefault(Lang, ("🖼 Image"));
+                if (IsImage) return _imageLabel.GetValueOrDefault(Lang, "🖼 Image");
                 // Only the first 80 characters are kept, and newlines become spaces so the preview
                 // fits on one line; a "\r" from "\r\n" is left as is.
                 return Text.Length <= 80 ? Text.Replace('\n',' ')
